@@ -96,7 +96,7 @@ namespace Dekaron時間計測.Tests
 				Timer guide = (Timer)form.Field("GuideTimer");
 				form.Press(Keys.A, Alt);
 				Assert.True(guide.Enabled);
-				Assert.Equal(9998, guide.Interval);
+				Assert.Equal(8000, guide.Interval);
 				guide.Interval = 100;
 				TimerForm.Wait(600);
 				Assert.Equal(1, (int)form.Field("GuideCount"));

@@ -593,7 +593,7 @@ namespace Dekaron時間計測
 				}
 				lastCount = System.DateTime.Now;
 				if(((System.DateTime.Now) - GuideAlertStart).TotalMinutes<30){
-					GuideTimer.Interval = (int)GuideMinute.Value-2;
+					GuideTimer.Interval = (int)GuideMinute.Value-2000;
 					GuideTimer.Start();
 					GuideCount = 2;
 				}
