@@ -583,7 +583,7 @@ namespace Dekaron時間計測
 			NextTimer++;
 			if (NextTimer>9){NextTimer =0;}
 
-			PlaySound(".\\start.wav", (System.IntPtr)0, SND_ASYNC);
+			PlaySound(".\\start.wav", System.IntPtr.Zero, SND_ASYNC);
 
 			GuideTimer.Stop();
 			if(GuideTimerEnable){
@@ -629,7 +629,7 @@ namespace Dekaron時間計測
 			DelayTimer.Start();
 			EffectiveTimer.Interval = (int)EffectiveMinute.Value;
 			EffectiveTimer.Start();
-			PlaySound(".\\skillStart.wav",(System.IntPtr)0, SND_ASYNC);
+			PlaySound(".\\skillStart.wav",System.IntPtr.Zero, SND_ASYNC);
 		}
 		private void DelayAlert(object sender, EventArgs e)
 		{
@@ -734,17 +734,17 @@ namespace Dekaron時間計測
 				if(TimerEnable && hotkey[2]!=null && hotkey[2].Enabled && hotkey[2].LParam.Equals(m.LParam)){
 					if (GuideTimerEnable){
 						GuideTimerEnable = false;
-						PlaySound(".\\GuideTimerOff.wav", (System.IntPtr)0, SND_ASYNC);
+						PlaySound(".\\GuideTimerOff.wav", System.IntPtr.Zero, SND_ASYNC);
 					}else{
 						GuideTimerEnable = true;
-						PlaySound(".\\GuideTimerOn.wav", (System.IntPtr)0, SND_ASYNC);
+						PlaySound(".\\GuideTimerOn.wav", System.IntPtr.Zero, SND_ASYNC);
 					}
 					return;
 				}
 				if(hotkey[3]!=null && hotkey[3].Enabled && hotkey[3].LParam.Equals(m.LParam)){
 					if (TimerEnable){
 						TimerEnable = false;
-						PlaySound(".\\disable.wav", (System.IntPtr)0, SND_ASYNC);
+						PlaySound(".\\disable.wav", System.IntPtr.Zero, SND_ASYNC);
 						for(int a=0;a<10;a++){
 							timers[a].Stop();
 						}
@@ -753,7 +753,7 @@ namespace Dekaron時間計測
 						EffectiveTimer.Stop();
 					}else{
 						TimerEnable = true;
-						PlaySound(".\\TimerEnable.wav", (System.IntPtr)0, SND_ASYNC);
+						PlaySound(".\\TimerEnable.wav", System.IntPtr.Zero, SND_ASYNC);
 					}
 					return;
 				}
