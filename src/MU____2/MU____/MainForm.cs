@@ -678,9 +678,7 @@ namespace Dekaron時間計測
 			try{
 				hotkey[num] = new HotKey(key, mdi);
 			}catch(Exception e){
-				string s;
-				s = "ホットキーを割り当てられませんでした。";
-				throw new Exception(s,e); 
+				throw new Exception("ホットキーを割り当てられませんでした。",e);
 			}
 			try{
 				hotkey[num].Register(this.Handle);
@@ -706,13 +704,8 @@ namespace Dekaron時間計測
 			MyProperty.x = Location.X;
 			MyProperty.y = Location.Y;
 			System.Runtime.Serialization.Formatters.Soap.SoapFormatter serializer = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
-			Stream st = new FileStream("./property.xml", FileMode.Create);
-			try {
+			using (Stream st = new FileStream("./property.xml", FileMode.Create)){
 				serializer.Serialize(st, MyProperty);
-			} finally {
-				if (st!= null){
-					((IDisposable)st).Dispose();
-				}
 			}
 		}
 		private void MainForm_Deactivate(object sender, EventArgs e)
